@@ -21,7 +21,7 @@ namespace PlayableStreetcleaner.InGameCode
         {
             if (other.CompareTag("Player"))
             {
-                MainCode.Log("hit player", MainCode.logs.fetches);
+                MainCode.Log("hit player");
                 if (MainCode.currentpowerup == PowerUpType.None || (MainCode.currentpowerup!=PowerUpType.Divine && type==PowerUpType.Divine))
                 {
                     MainCode.currentpowerup = type;

@@ -283,6 +283,8 @@ namespace PlayableStreetcleaner
             breathingnoises = FindChild(sclemmysc.transform, "flameboi2rig2/Armature/spine1/spine2/spine3/flamecanister/Particle System");
             flamethrowergrip = FindChild(sclemmysc.transform, "flameboi2rig2/Armature/flamethrowergrip");
             turretgun = FindChild(flamethrowergrip.transform, "TurretBot");
+            head = FindChild(sclemmysc.transform, "flameboi2rig2/Armature/spine1/spine2/spine3/head");
+            GetHats();
             if (streetcleanerdivine != null)
             {
                 Destroy(streetcleanerdivine);
@@ -376,6 +378,14 @@ namespace PlayableStreetcleaner
         [HarmonyPatch]
         public class PatchesToMakeTheModPlayable
         {
+            [HarmonyPatch(typeof(GameConsole.Console), "Awake"), HarmonyPostfix]
+            public static void RegisterCommands(GameConsole.Console __instance)
+            {
+                __instance.RegisterCommand(new PlayableStreetcleaner.ResetPlayer());
+                __instance.RegisterCommand(new GiveDivine());
+                __instance.RegisterCommand(new GiveSentry());
+                __instance.RegisterCommand(new DebugLog());
+            }
             //Main menu stuff here
             [HarmonyPatch(typeof(OptionsMenuToManager), "Start")]
             [HarmonyPostfix]
