@@ -180,6 +180,7 @@ public class SaveSlotMenu : MonoBehaviour
         {
             slots[i] = Instantiate(templateRow, templateRow.transform.parent);
             slots[i].slotIndex = i;
+            slots[i].gameObject.SetActive(true);
             slots[i].slotNumberLabel.text = "Slot " + (i + 1);
         }
     }

@@ -61,14 +61,35 @@ namespace UnityEngine
             GameObject clone = source.CloneTree(map);
             clone.name = source.name + "(Clone)";
             clone.transform.SetParent(parent, worldPositionStays);
-            foreach (Component c in map.Values.OfType<Component>())
+            foreach (Component c in map.Values.OfType<Component>().Where(c => c is not Transform))
                 foreach (FieldInfo f in Fields(c.GetType()))
-                    if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped))
-                        f.SetValue(c, mapped);
+                    f.SetValue(c, Copy(f.GetValue(c), map));
             foreach (Component c in map.Values.OfType<Component>().ToList())
                 if (c.gameObject.activeInHierarchy)
                     c.Call("Awake");
             return (T)map[original];
+        }
+
+        // A clone's fields: references into the cloned hierarchy point at the clone's own parts, and what it holds
+        // (arrays, lists, events) is its own copy.
+        static object Copy(object value, Dictionary<Object, Object> map)
+        {
+            switch (value)
+            {
+                case Object o:
+                    return map.TryGetValue(o, out Object mapped) ? mapped : o;
+                case null or string or ValueType or Delegate:
+                    return value;
+                case Array array:
+                    var copy = (Array)array.Clone();
+                    for (int i = 0; i < copy.Length; i++)
+                        copy.SetValue(Copy(copy.GetValue(i), map), i);
+                    return copy;
+                case ICollection:
+                    return Activator.CreateInstance(value.GetType(), value);
+                default:
+                    return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+            }
         }
 
         internal static IEnumerable<FieldInfo> Fields(Type type)
