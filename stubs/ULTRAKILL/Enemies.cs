@@ -298,7 +298,7 @@ public class BeamgunBeam : MonoBehaviour
     public bool canHitPlayer;
     public float playerDamageCooldown;
 
-    void FixedUpdate() { }
+    void FixedUpdate() => playerDamageCooldown = Mathf.MoveTowards(playerDamageCooldown, 0f, Time.deltaTime);
 
     // The game's beam: straight ahead, 100 units.
     void Update()
