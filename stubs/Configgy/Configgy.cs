@@ -27,13 +27,9 @@ namespace Configgy
 
     public class ConfigBuilder
     {
-        readonly string guid, name;
+        readonly string name;
 
-        public ConfigBuilder(string guid, string name)
-        {
-            this.guid = guid;
-            this.name = name;
-        }
+        public ConfigBuilder(string guid, string name) => this.name = name;
 
         public RectTransform Menu { get; private set; }
 

@@ -144,6 +144,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
+    // Only so that the mod's "using UnityEngine.Rendering;" has its namespace.
     public enum ShadowCastingMode { Off = 0, On = 1 }
 }
 
