@@ -51,11 +51,7 @@ namespace UnityEngine
             if (!original)
                 throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is not GameObject && original is not Component)
-            {
-                var copy = (T)original.MemberwiseClone();
-                copy.id = ++lastId;
-                return copy;
-            }
+                return (T)original.CloneShallow();
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject clone = source.CloneTree(map);
