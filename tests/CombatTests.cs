@@ -200,6 +200,18 @@ public class CombatTests
         EnemyIdentifier untouched = Enemy(EnemyType.Filth, Vector3.zero);
         Sword(false).SendMessage("Collided", untouched.GetComponent<SphereCollider>());
         Assert.Null(untouched.hitter);
+
+        foreach (PlayerType mode in new[] { PlayerType.FPS, PlayerType.Platformer })
+        {
+            MonoSingleton<PlayerTracker>.Instance.playerType = mode;
+            MonoSingleton<PlatformerMovement>.Instance.exploded = false;
+            Projectile enemySword = Sword();
+            enemySword.friendly = false;
+            enemySword.target = new EnemyTarget { isPlayer = true };
+            enemySword.SendMessage("Collided", PlayerCollider());
+            Assert.Equal(mode == PlayerType.FPS, enemySword.hittingPlayer);
+            Assert.Equal(mode == PlayerType.Platformer, MonoSingleton<PlatformerMovement>.Instance.exploded);
+        }
     }
 
     [Fact]

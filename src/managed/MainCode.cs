@@ -1038,7 +1038,10 @@ namespace PlayableStreetcleaner
                             __instance.nmov = other.gameObject.GetComponentInParent<NewMovement>();
                             __instance.Invoke("RecheckPlayerHit", 0.05f);
                         }
-                        MonoSingleton<PlatformerMovement>.Instance.Explode(false);
+                        else
+                        {
+                            MonoSingleton<PlatformerMovement>.Instance.Explode(false);
+                        }
                         if (__instance.explosive)
                         {
                             __instance.Explode();

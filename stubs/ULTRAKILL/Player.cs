@@ -54,8 +54,9 @@ public class NewMovement : MonoSingleton<NewMovement>
 public class PlatformerMovement : MonoSingleton<PlatformerMovement>
 {
     public void Burn(bool noInstaDamage) { }
+    public bool exploded;
     public void AddExtraHit(int amount) { }
-    public void Explode(bool ignoreInvincible) { }
+    public void Explode(bool ignoreInvincible) => exploded = true;
 }
 
 public class CameraController : MonoSingleton<CameraController>
