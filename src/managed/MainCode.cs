@@ -570,19 +570,19 @@ namespace PlayableStreetcleaner
                 {
                     
                         Vector3 position = other.transform.position;
-                        Vector3 centerOfMass = (position - __instance.transform.position).normalized;
+                        Vector3 direction = (position - __instance.transform.position).normalized;
                         float dist = Vector3.Distance(position, __instance.transform.position);
-                        Vector3 castie = __instance.transform.position - centerOfMass * 0.01f;
-                        float distancee = Vector3.Distance(castie, position);
+                        Vector3 castOrigin = __instance.transform.position - direction * 0.01f;
+                        float castDistance = Vector3.Distance(castOrigin, position);
                         int colliderInstanceID = other.GetInstanceID();
                         if (!__instance.hitColliders.Contains(colliderInstanceID))
                         {
                             if (!__instance.hasHitPlayer && other.gameObject.CompareTag("Player"))
                             {
-                                if (Physics.Raycast(castie, centerOfMass, out RaycastHit cast, distancee, 2048, QueryTriggerInteraction.Ignore))
+                                if (Physics.Raycast(castOrigin, direction, out RaycastHit cast, castDistance, 2048, QueryTriggerInteraction.Ignore))
                                 {
                                 }
-                                if (__instance.enemy && Physics.Raycast(position, -centerOfMass, dist - 0.1f, __instance.lmask, QueryTriggerInteraction.Ignore))
+                                if (__instance.enemy && Physics.Raycast(position, -direction, dist - 0.1f, __instance.lmask, QueryTriggerInteraction.Ignore))
                                 {
                                 }
                                 __instance.hasHitPlayer = true;
@@ -595,26 +595,26 @@ namespace PlayableStreetcleaner
                                     }
                                     if (!MonoSingleton<NewMovement>.Instance.exploded && (MonoSingleton<NewMovement>.Instance.safeExplosionLaunchCooldown <= 0f || __instance.damage > 0))
                                     {
-                                        int num = 200;
+                                        int launchStrength = 200;
                                         if (__instance.rocketExplosion && __instance.damage == 0)
                                         {
-                                            num = Mathf.RoundToInt(100f / ((float)(MonoSingleton<NewMovement>.Instance.rocketJumps + 3) / 3f));
+                                            launchStrength = Mathf.RoundToInt(100f / ((MonoSingleton<NewMovement>.Instance.rocketJumps + 3) / 3f));
                                             MonoSingleton<NewMovement>.Instance.rocketJumps++;
                                         }
                                         if (Mathf.Abs(__instance.transform.position.x - position.x) < 0.25f && Mathf.Abs(__instance.transform.position.z - position.z) < 0.25f)
                                         {
-                                            MonoSingleton<NewMovement>.Instance.LaunchFromPoint(position, (float)num, __instance.maxSize);
+                                            MonoSingleton<NewMovement>.Instance.LaunchFromPoint(position, launchStrength, __instance.maxSize);
                                             if (__instance.ultrabooster && dist < 12f)
                                             {
-                                                MonoSingleton<NewMovement>.Instance.LaunchFromPoint(position, (float)num, __instance.maxSize);
+                                                MonoSingleton<NewMovement>.Instance.LaunchFromPoint(position, launchStrength, __instance.maxSize);
                                             }
                                         }
                                         else
                                         {
-                                            MonoSingleton<NewMovement>.Instance.LaunchFromPoint(__instance.transform.position, (float)num, __instance.maxSize);
+                                            MonoSingleton<NewMovement>.Instance.LaunchFromPoint(__instance.transform.position, launchStrength, __instance.maxSize);
                                             if (__instance.ultrabooster && dist < 12f)
                                             {
-                                                MonoSingleton<NewMovement>.Instance.LaunchFromPoint(__instance.transform.position, (float)num, __instance.maxSize);
+                                                MonoSingleton<NewMovement>.Instance.LaunchFromPoint(__instance.transform.position, launchStrength, __instance.maxSize);
                                             }
                                         }
                                         if (__instance.damage <= 0)
@@ -624,14 +624,14 @@ namespace PlayableStreetcleaner
                                     }
                                     if (__instance.damage > 0)
                                     {
-                                        int num2 = __instance.damage;
+                                        int playerDamage = __instance.damage;
                                         if (__instance.ultrabooster)
                                         {
-                                            num2 = ((dist < 3f) ? 35 : 50);
+                                            playerDamage = ((dist < 3f) ? 35 : 50);
                                         }
-                                        num2 = __instance.playerDamageOverride >= 0 ? __instance.playerDamageOverride : num2;
-                                        num2 = (int)(num2 / 2f); //less damage
-                                        MonoSingleton<NewMovement>.Instance.GetHurt(num2, true, __instance.enemy ? 1f : 0f, true, false, 1f, false);
+                                        playerDamage = __instance.playerDamageOverride >= 0 ? __instance.playerDamageOverride : playerDamage;
+                                        playerDamage = (int)(playerDamage / 2f); //less damage
+                                        MonoSingleton<NewMovement>.Instance.GetHurt(playerDamage, true, __instance.enemy ? 1f : 0f, true, false, 1f, false);
                                     }
                                 }
                             }
@@ -671,23 +671,23 @@ namespace PlayableStreetcleaner
                                                 {
                                                     enemyIdentifierIdentifier.eid.hitterWeapons.Add(__instance.hitterWeapon);
                                                 }
-                                                Vector3 vector = centerOfMass;
+                                                Vector3 knockback = direction;
                                                 if (enemyIdentifierIdentifier.eid.enemyType == EnemyType.Drone && __instance.damage == 0)
                                                 {
-                                                    vector = Vector3.zero;
+                                                    knockback = Vector3.zero;
                                                 }
-                                                else if (vector.y <= 0.5f)
+                                                else if (knockback.y <= 0.5f)
                                                 {
-                                                    vector = new Vector3(vector.x, vector.y + 0.5f, vector.z);
+                                                    knockback = new Vector3(knockback.x, knockback.y + 0.5f, knockback.z);
                                                 }
-                                                else if (vector.y < 1f)
+                                                else if (knockback.y < 1f)
                                                 {
-                                                    vector = new Vector3(vector.x, 1f, vector.z);
+                                                    knockback = new Vector3(knockback.x, 1f, knockback.z);
                                                 }
-                                                float num3 = __instance.damage / 10f * __instance.enemyDamageMultiplier;
+                                                float enemyDamage = __instance.damage / 10f * __instance.enemyDamageMultiplier;
                                                 if (__instance.rocketExplosion && enemyIdentifierIdentifier.eid.enemyType == EnemyType.Cerberus)
                                                 {
-                                                    num3 *= 1.5f;
+                                                    enemyDamage *= 1.5f;
                                                 }
                                                 Zombie zombie;
                                                 if (enemyIdentifierIdentifier.eid.enemyType != EnemyType.Soldier || __instance.unblockable || BlindEnemies.Blind || !enemyIdentifierIdentifier.eid.TryGetComponent<Zombie>(out zombie) || !zombie.grounded || !(zombie.zp != null) || zombie.zp.difficulty < 2)
@@ -696,13 +696,13 @@ namespace PlayableStreetcleaner
                                                     {
                                                         enemyIdentifierIdentifier.eid.hitterAttributes.Add(HitterAttribute.Electricity);
                                                     }
-                                                    enemyIdentifierIdentifier.eid.DeliverDamage(enemyIdentifierIdentifier.gameObject, vector * 50000f, position, num3, false, 0f, __instance.sourceWeapon, false, false);
+                                                    enemyIdentifierIdentifier.eid.DeliverDamage(enemyIdentifierIdentifier.gameObject, knockback * 50000f, position, enemyDamage, false, 0f, __instance.sourceWeapon, false, false);
                                                     if (__instance.ignite)
                                                     {
-                                                        Flammable componentInChildren = enemyIdentifierIdentifier.eid.GetComponentInChildren<Flammable>();
-                                                        if (componentInChildren != null)
+                                                        Flammable childFlammable = enemyIdentifierIdentifier.eid.GetComponentInChildren<Flammable>();
+                                                        if (childFlammable != null)
                                                         {
-                                                            componentInChildren.Burn((float)(__instance.damage / 10), false);
+                                                            childFlammable.Burn(__instance.damage / 10, false);
                                                         }
                                                     }
                                                 }
@@ -715,7 +715,7 @@ namespace PlayableStreetcleaner
                                                         {
                                                             enemyIdentifierIdentifier.eid.hitterAttributes.Add(HitterAttribute.Electricity);
                                                         }
-                                                        enemyIdentifierIdentifier.eid.DeliverDamage(other.gameObject, Vector3.zero, position, num3 * 0.25f, false, 0f, __instance.sourceWeapon, false, false);
+                                                        enemyIdentifierIdentifier.eid.DeliverDamage(other.gameObject, Vector3.zero, position, enemyDamage * 0.25f, false, 0f, __instance.sourceWeapon, false, false);
                                                     }
                                                     zombie.zp.Block(__instance.transform.position);
                                                 }
@@ -726,14 +726,14 @@ namespace PlayableStreetcleaner
                                     {
                                         __instance.hitColliders.Add(colliderInstanceID);
                                         enemyIdentifierIdentifier.eid.hitter = (__instance.enemy ? "enemy" : "explosion");
-                                        enemyIdentifierIdentifier.eid.DeliverDamage(other.gameObject, centerOfMass * 5000f, position, __instance.damage / 10f * __instance.enemyDamageMultiplier, false, 0f, __instance.sourceWeapon, false, false);
+                                        enemyIdentifierIdentifier.eid.DeliverDamage(other.gameObject, direction * 5000f, position, __instance.damage / 10f * __instance.enemyDamageMultiplier, false, 0f, __instance.sourceWeapon, false, false);
                                         Flammable component;
                                         if (__instance.ignite && enemyIdentifierIdentifier.TryGetComponent<Flammable>(out component))
                                         {
-                                            Flammable componentInChildren2 = enemyIdentifierIdentifier.eid.GetComponentInChildren<Flammable>();
-                                            if (componentInChildren2 != null)
+                                            Flammable childFlammable = enemyIdentifierIdentifier.eid.GetComponentInChildren<Flammable>();
+                                            if (childFlammable != null)
                                             {
-                                                componentInChildren2.Burn((float)(__instance.damage / 10), false);
+                                                childFlammable.Burn(__instance.damage / 10, false);
                                             }
                                         }
                                     }
@@ -750,8 +750,8 @@ namespace PlayableStreetcleaner
                                     }
                                     else
                                     {
-                                        Vector3 vector2 = other.ClosestPoint(__instance.transform.position);
-                                        if (!Physics.Raycast(vector2 + (vector2 - __instance.transform.position).normalized * 0.001f, __instance.transform.position - vector2, Vector3.Distance(__instance.transform.position, vector2), __instance.lmask, QueryTriggerInteraction.Ignore))
+                                        Vector3 closestPoint = other.ClosestPoint(__instance.transform.position);
+                                        if (!Physics.Raycast(closestPoint + (closestPoint - __instance.transform.position).normalized * 0.001f, __instance.transform.position - closestPoint, Vector3.Distance(__instance.transform.position, closestPoint), __instance.lmask, QueryTriggerInteraction.Ignore))
                                         {
                                             breakable.Break();
                                         }
@@ -807,28 +807,28 @@ namespace PlayableStreetcleaner
                         }
                         if (!other.gameObject.CompareTag("Player") || MonoSingleton<PlayerTracker>.Instance.playerType == PlayerType.Platformer)
                         {
-                            Rigidbody component2 = other.GetComponent<Rigidbody>();
-                            bool flag = other.gameObject.layer == 14;
-                            if (component2 && (!flag || component2.useGravity) && !other.gameObject.CompareTag("IgnorePushes"))
+                            Rigidbody body = other.GetComponent<Rigidbody>();
+                            bool isProjectile = other.gameObject.layer == 14;
+                            if (body && (!isProjectile || body.useGravity) && !other.gameObject.CompareTag("IgnorePushes"))
                             {
                                 __instance.hitColliders.Add(colliderInstanceID);
-                                Vector3 vector3 = centerOfMass * Mathf.Max(5f - dist, 0f);
-                                vector3 = Vector3.Scale(vector3, new Vector3(7500f, 1f, 7500f));
-                                if (component2.useGravity)
+                                Vector3 pushForce = direction * Mathf.Max(5f - dist, 0f);
+                                pushForce = Vector3.Scale(pushForce, new Vector3(7500f, 1f, 7500f));
+                                if (body.useGravity)
                                 {
-                                    vector3 = new Vector3(vector3.x, 18750f, vector3.z);
+                                    pushForce = new Vector3(pushForce.x, 18750f, pushForce.z);
                                 }
                                 if (other.gameObject.layer == 27 || other.gameObject.layer == 9)
                                 {
-                                    vector3 = Vector3.ClampMagnitude(vector3, 5000f);
+                                    pushForce = Vector3.ClampMagnitude(pushForce, 5000f);
                                 }
                                 if (MonoSingleton<PlayerTracker>.Instance.playerType == PlayerType.Platformer && other.gameObject == MonoSingleton<PlatformerMovement>.Instance.gameObject)
                                 {
-                                    vector3 *= 30f;
+                                    pushForce *= 30f;
                                 }
-                                component2.AddForce(vector3);
+                                body.AddForce(pushForce);
                             }
-                            if (flag)
+                            if (isProjectile)
                             {
                                 ThrownSword thrownSword = other.GetComponent<ThrownSword>();
                                 Projectile projectile = other.GetComponent<Projectile>();
@@ -839,7 +839,7 @@ namespace PlayableStreetcleaner
                                 if (projectile != null && !projectile.ignoreExplosions)
                                 {
                                     projectile.homingType = HomingType.None;
-                                    other.transform.LookAt(position + centerOfMass);
+                                    other.transform.LookAt(position + direction);
                                     projectile.friendly = true;
                                     projectile.target = null;
                                     projectile.turnSpeed = 0f;
