@@ -1022,8 +1022,8 @@ namespace PlayableStreetcleaner
                         {
                             if (__instance.spreaded)
                             {
-                                ProjectileSpread componentInParent = __instance.GetComponentInParent<ProjectileSpread>();
-                                if (componentInParent != null && componentInParent.parried)
+                                ProjectileSpread spread = __instance.GetComponentInParent<ProjectileSpread>();
+                                if (spread != null && spread.parried)
                                 {
                                     return false;
                                 }
@@ -1062,9 +1062,9 @@ namespace PlayableStreetcleaner
                     {
                         if (!__instance.canHitCoin || !other.gameObject.CompareTag("Coin"))
                         {
-                            EnemyIdentifierIdentifier componentInParent;
-                            EnemyIdentifierIdentifier componentInParent2;
-                            if ((other.gameObject.CompareTag("Armor") && (__instance.friendly || !other.TryGetComponent<EnemyIdentifierIdentifier>(out componentInParent) || !componentInParent.eid || componentInParent.eid.enemyType != __instance.safeEnemyType)) || (__instance.boosted && other.gameObject.layer == 11 && other.gameObject.CompareTag("Body") && other.TryGetComponent<EnemyIdentifierIdentifier>(out componentInParent2) && componentInParent2.eid && componentInParent2.eid.enemyType == EnemyType.MaliciousFace))
+                            EnemyIdentifierIdentifier armorIdentifier;
+                            EnemyIdentifierIdentifier bodyIdentifier;
+                            if ((other.gameObject.CompareTag("Armor") && (__instance.friendly || !other.TryGetComponent<EnemyIdentifierIdentifier>(out armorIdentifier) || !armorIdentifier.eid || armorIdentifier.eid.enemyType != __instance.safeEnemyType)) || (__instance.boosted && other.gameObject.layer == 11 && other.gameObject.CompareTag("Body") && other.TryGetComponent<EnemyIdentifierIdentifier>(out bodyIdentifier) && bodyIdentifier.eid && bodyIdentifier.eid.enemyType == EnemyType.MaliciousFace))
                             {
                                 RaycastHit raycastHit;
                                 if (!__instance.alreadyDeflectedBy.Contains(other) && Physics.Raycast(__instance.transform.position - __instance.transform.forward, __instance.transform.forward, out raycastHit, float.PositiveInfinity, LayerMaskDefaults.Get(LMD.EnvironmentAndBigEnemies)))
@@ -1078,11 +1078,11 @@ namespace PlayableStreetcleaner
                             }
                             else if (__instance.active && (other.gameObject.CompareTag("Head") || other.gameObject.CompareTag("Body") || other.gameObject.CompareTag("Limb") || other.gameObject.CompareTag("EndLimb")) && !other.gameObject.CompareTag("Armor"))
                             {
-                                EnemyIdentifierIdentifier componentInParent3 = other.gameObject.GetComponentInParent<EnemyIdentifierIdentifier>();
+                                EnemyIdentifierIdentifier enemyIdentifierIdentifier = other.gameObject.GetComponentInParent<EnemyIdentifierIdentifier>();
                                 EnemyIdentifier enemyIdentifier = null;
-                                if (componentInParent3 != null && componentInParent3.eid != null)
+                                if (enemyIdentifierIdentifier != null && enemyIdentifierIdentifier.eid != null)
                                 {
-                                    enemyIdentifier = componentInParent3.eid;
+                                    enemyIdentifier = enemyIdentifierIdentifier.eid;
                                 }
                                 if (enemyIdentifier != null && ((__instance.alreadyHitEnemies.Count == 0 || !__instance.alreadyHitEnemies.Contains(enemyIdentifier)) && ((enemyIdentifier.enemyType != __instance.safeEnemyType && !EnemyIdentifier.CheckHurtException(__instance.safeEnemyType, enemyIdentifier.enemyType, __instance.target)) || __instance.friendly)))
                                 {
@@ -1091,7 +1091,7 @@ namespace PlayableStreetcleaner
                                         __instance.Explode();
                                     }
                                     __instance.active = false;
-                                    bool flag = false;
+                                    bool tryForExplode = false;
                                     bool dead = enemyIdentifier.dead;
                                     if (__instance.playerBullet)
                                     {
@@ -1108,31 +1108,31 @@ namespace PlayableStreetcleaner
                                     else
                                     {
                                         enemyIdentifier.hitter = "projectile";
-                                        flag = true;
+                                        tryForExplode = true;
                                     }
                                     if (__instance.boosted && !enemyIdentifier.blessed && !enemyIdentifier.dead)
                                     {
                                         MonoSingleton<StyleHUD>.Instance.AddPoints(150, "ultrakill.projectileboost", __instance.sourceWeapon, enemyIdentifier, -1, "", "");
                                     }
-                                    bool flag2 = true;
+                                    bool canDamage = true;
                                     if (__instance.spreaded)
                                     {
-                                        ProjectileSpread componentInParent4 = __instance.GetComponentInParent<ProjectileSpread>();
-                                        if (componentInParent4 != null)
+                                        ProjectileSpread spread = __instance.GetComponentInParent<ProjectileSpread>();
+                                        if (spread != null)
                                         {
-                                            if (componentInParent4.hitEnemies.Contains(enemyIdentifier))
+                                            if (spread.hitEnemies.Contains(enemyIdentifier))
                                             {
-                                                flag2 = false;
+                                                canDamage = false;
                                             }
                                             else
                                             {
-                                                componentInParent4.hitEnemies.Add(enemyIdentifier);
+                                                spread.hitEnemies.Add(enemyIdentifier);
                                             }
                                         }
                                     }
                                     if (!__instance.explosive)
                                     {
-                                        if (flag2)
+                                        if (canDamage)
                                         {
                                             if (enemyIdentifier.enemyType == EnemyType.Gutterman)
                                             {
@@ -1148,15 +1148,15 @@ namespace PlayableStreetcleaner
                                             }
                                             if (__instance.playerBullet)
                                             {
-                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 2500f, __instance.transform.position, __instance.damage / 4f * __instance.enemyDamageMultiplier, flag, 0f, __instance.sourceWeapon, false, false);
+                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 2500f, __instance.transform.position, __instance.damage / 4f * __instance.enemyDamageMultiplier, tryForExplode, 0f, __instance.sourceWeapon, false, false);
                                             }
                                             else if (__instance.friendly)
                                             {
-                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 10000f, __instance.transform.position, __instance.damage / 4f * __instance.enemyDamageMultiplier, flag, 0f, __instance.sourceWeapon, false, false);
+                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 10000f, __instance.transform.position, __instance.damage / 4f * __instance.enemyDamageMultiplier, tryForExplode, 0f, __instance.sourceWeapon, false, false);
                                             }
                                             else
                                             {
-                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 100f, __instance.transform.position, __instance.damage / 10f * __instance.enemyDamageMultiplier, flag, 0f, __instance.sourceWeapon, false, false);
+                                                enemyIdentifier.DeliverDamage(other.gameObject, __instance.rb.velocity.normalized * 100f, __instance.transform.position, __instance.damage / 10f * __instance.enemyDamageMultiplier, tryForExplode, 0f, __instance.sourceWeapon, false, false);
                                             }
                                         }
                                         __instance.CreateExplosionEffect();
@@ -1182,40 +1182,40 @@ namespace PlayableStreetcleaner
                             {
                                 if (!__instance.hittingPlayer && (other.gameObject.layer == 8 || other.gameObject.layer == 24) && __instance.active)
                                 {
-                                    Breakable component2 = other.gameObject.GetComponent<Breakable>();
-                                    if (component2 != null && !component2.crate)
+                                    Breakable breakable = other.gameObject.GetComponent<Breakable>();
+                                    if (breakable != null && !breakable.crate)
                                     {
-                                        component2.Break();
+                                        breakable.Break();
                                     }
-                                    Bleeder component3;
-                                    if (other.gameObject.TryGetComponent<Bleeder>(out component3))
+                                    Bleeder bleeder;
+                                    if (other.gameObject.TryGetComponent<Bleeder>(out bleeder))
                                     {
-                                        bool flag3 = false;
-                                        if (!__instance.friendly && !__instance.playerBullet && component3.ignoreTypes.Length != 0)
+                                        bool ignored = false;
+                                        if (!__instance.friendly && !__instance.playerBullet && bleeder.ignoreTypes.Length != 0)
                                         {
-                                            EnemyType[] ignoreTypes = component3.ignoreTypes;
+                                            EnemyType[] ignoreTypes = bleeder.ignoreTypes;
                                             for (int i = 0; i < ignoreTypes.Length; i++)
                                             {
                                                 if (ignoreTypes[i] == __instance.safeEnemyType)
                                                 {
-                                                    flag3 = true;
+                                                    ignored = true;
                                                     break;
                                                 }
                                             }
                                         }
-                                        if (!flag3)
+                                        if (!ignored)
                                         {
                                             if (__instance.damage <= 10f)
                                             {
-                                                component3.GetHit(__instance.transform.position, GoreType.Body, false);
+                                                bleeder.GetHit(__instance.transform.position, GoreType.Body, false);
                                             }
                                             else if (__instance.damage <= 30f)
                                             {
-                                                component3.GetHit(__instance.transform.position, GoreType.Limb, false);
+                                                bleeder.GetHit(__instance.transform.position, GoreType.Limb, false);
                                             }
                                             else
                                             {
-                                                component3.GetHit(__instance.transform.position, GoreType.Head, false);
+                                                bleeder.GetHit(__instance.transform.position, GoreType.Head, false);
                                             }
                                         }
                                     }
@@ -1236,29 +1236,29 @@ namespace PlayableStreetcleaner
                                 }
                                 if (other.gameObject.layer == 0)
                                 {
-                                    Rigidbody componentInParent5 = other.GetComponentInParent<Rigidbody>();
-                                    if (componentInParent5 != null)
+                                    Rigidbody body = other.GetComponentInParent<Rigidbody>();
+                                    if (body != null)
                                     {
-                                        componentInParent5.AddForce(__instance.transform.forward * 1000f);
+                                        body.AddForce(__instance.transform.forward * 1000f);
                                     }
                                 }
                             }
                             return false;
                         }
-                        Coin component4 = other.gameObject.GetComponent<Coin>();
-                        if (component4 && !component4.shot)
+                        Coin coin = other.gameObject.GetComponent<Coin>();
+                        if (coin && !coin.shot)
                         {
                             if (!__instance.friendly)
                             {
                                 if (__instance.target != null)
                                 {
-                                    component4.customTarget = __instance.target;
+                                    coin.customTarget = __instance.target;
                                 }
-                                component4.DelayedEnemyReflect();
+                                coin.DelayedEnemyReflect();
                             }
                             else
                             {
-                                component4.Punchflection();
+                                coin.Punchflection();
                             }
                         }
                         if (__instance.explosive)
