@@ -449,7 +449,7 @@ namespace PlayableStreetcleaner
             {
                 if (__instance.GetComponent<PlayableStreetcleanerPatchID>() != null)
                 {
-                    Vector3 point = Vector3.zero;
+                    Vector3 point;
                     RaycastHit impactinfo;
                     if (Physics.Raycast(__instance.transform.position, __instance.transform.forward, out impactinfo, Mathf.Infinity, __instance.environmentMask))
                     {
@@ -482,10 +482,10 @@ namespace PlayableStreetcleaner
                             {
                                 if (__instance.canHitEnemy)
                                 {
-                                    EnemyIdentifierIdentifier componentInParent = hits[j].transform.GetComponent<EnemyIdentifierIdentifier>();
-                                    if (componentInParent && componentInParent.eid && (!__instance.enemy || (componentInParent.eid.enemyType != __instance.safeEnemyType && !EnemyIdentifier.CheckHurtException(__instance.safeEnemyType, componentInParent.eid.enemyType, __instance.target))))
+                                    EnemyIdentifierIdentifier enemyIdentifierIdentifier = hits[j].transform.GetComponent<EnemyIdentifierIdentifier>();
+                                    if (enemyIdentifierIdentifier && enemyIdentifierIdentifier.eid && (!__instance.enemy || (enemyIdentifierIdentifier.eid.enemyType != __instance.safeEnemyType && !EnemyIdentifier.CheckHurtException(__instance.safeEnemyType, enemyIdentifierIdentifier.eid.enemyType, __instance.target))))
                                     {
-                                        EnemyIdentifier eid = componentInParent.eid;
+                                        EnemyIdentifier eid = enemyIdentifierIdentifier.eid;
                                         bool alreadyHitThisCol = false;
                                         if (__instance.hitEnemies.Contains(eid))
                                         {
@@ -1337,16 +1337,15 @@ namespace PlayableStreetcleaner
                     {
                         proj.explosive = false;
                     }
-                    Rigidbody component3 = proj.GetComponent<Rigidbody>();
-                    if (component3 && component3.useGravity)
+                    if (rb && rb.useGravity)
                     {
-                        component3.useGravity = false;
+                        rb.useGravity = false;
                     }
                     Vector3 parryLookTarget = Punch.GetParryLookTarget();
                     proj.transform.LookAt(parryLookTarget);
                     if (proj.speed == 0f)
                     {
-                        component3.velocity = (parryLookTarget - __instance.transform.position).normalized * 250f;
+                        rb.velocity = (parryLookTarget - __instance.transform.position).normalized * 250f;
                     }
                     else if (proj.speed < 100f)
                     {
@@ -1354,10 +1353,10 @@ namespace PlayableStreetcleaner
                     }
                     if (proj.spreaded)
                     {
-                        ProjectileSpread componentInParent3 = proj.GetComponentInParent<ProjectileSpread>();
-                        if (componentInParent3 != null)
+                        ProjectileSpread spread = proj.GetComponentInParent<ProjectileSpread>();
+                        if (spread != null)
                         {
-                            componentInParent3.ParriedProjectile();
+                            spread.ParriedProjectile();
                         }
                     }
                     proj.transform.SetParent(null, true);
