@@ -120,15 +120,12 @@ namespace PlayableStreetcleaner
         //Finds a child from parent
         public static GameObject FindChild(Transform parent, String objPath)
         {
-            GameObject child;
-            child = parent.Find(objPath).gameObject;
-            return child;
+            return parent.Find(objPath).gameObject;
         }
         //This function shakes the pos
         public Vector3 Shake(Vector3 originpos, Vector3 pos, float shakeamt)
         {
-            Vector3 end = Vector3.zero;
-            end = pos + new Vector3(UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt));
+            Vector3 end = pos + new Vector3(UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt), UnityEngine.Random.Range(-shakeamt, shakeamt));
             end = new Vector3(Mathf.Clamp(end.x, originpos.x - 0.01f, originpos.x + 0.01f), Mathf.Clamp(end.y, originpos.y - 0.01f, originpos.y + 0.01f), Mathf.Clamp(end.z, originpos.z - 0.01f, originpos.z + 0.01f));
             return end;
         }
@@ -154,8 +151,7 @@ namespace PlayableStreetcleaner
             int slotNumber = GameProgressSaver.currentSlot;
             GameProgressSaver.currentSlot = slot;
             string savePath = GameProgressSaver.SavePath;
-            SaveSlotMenu.SlotData data = null;
-            data = !Directory.Exists(savePath) ? null : GameProgressSaver.ReadFile(GameProgressSaver.generalProgressPath) is GameProgressMoneyAndGear ? GameProgressSaver.GetDirectorySlotData(savePath) : null;
+            SaveSlotMenu.SlotData data = !Directory.Exists(savePath) ? null : GameProgressSaver.ReadFile(GameProgressSaver.generalProgressPath) is GameProgressMoneyAndGear ? GameProgressSaver.GetDirectorySlotData(savePath) : null;
             if (data == null)
             {
                 data = new SaveSlotMenu.SlotData()
@@ -187,7 +183,7 @@ namespace PlayableStreetcleaner
                 Log("Got bundle " + tcbundle);
                 for (int i = 0; tcbundle.GetAllAssetNames().Length > i; i++)
                 {
-                    Log(tcbundle.GetAllAssetNames()[i].ToString());
+                    Log(tcbundle.GetAllAssetNames()[i]);
                 }
             }
             Log("Got bundle ply-sc");
@@ -296,7 +292,6 @@ namespace PlayableStreetcleaner
             CopyPositionAndRotation streetcleanerdivinecopy = streetcleanerdivine.AddComponent<CopyPositionAndRotation>();
             streetcleanerdivinecopy.copyPosition = true;
             streetcleanerdivinecopy.copyRotation = false;
-            streetcleanerdivinecopy.target = posandrottrans;
             streetcleanerdivinecopy.target = posandrottrans;
             sc = sclemmysc.GetComponent<Streetcleaner>();
             streetcleanerdivine.SetActive(false);
@@ -920,7 +915,7 @@ namespace PlayableStreetcleaner
                     SlotRowPanel newRow = Instantiate(__instance.templateRow, __instance.templateRow.transform.parent);
                     newRow.slotIndex = 888139043;
                     newRow.gameObject.SetActive(true);
-                    __instance.UpdateSlotState(newRow, GetSlot(888139043));
+                    __instance.UpdateSlotState(newRow, GetSlot(newRow.slotIndex));
                     newRow.selectButton.onClick.AddListener(delegate
                     {
                         __instance.SelectSlot(newRow.slotIndex);
@@ -949,12 +944,10 @@ namespace PlayableStreetcleaner
                         {
                             __instance.activated = true;
                             MonoSingleton<TimeController>.Instance.ParryFlash();
-                            StyleHUD instance = MonoSingleton<StyleHUD>.Instance;
-                            StatsManager instance2 = MonoSingleton<StatsManager>.Instance;
                             UnityEngine.Object.Instantiate<GameObject>(__instance.breakEffect, __instance.transform.position, Quaternion.identity);
-                            instance.AddPoints(0, "ultrakill.secret", null, null, -1, "", "");
-                            instance2.secrets++;
-                            instance2.SecretFound(__instance.secretNumber);
+                            MonoSingleton<StyleHUD>.Instance.AddPoints(0, "ultrakill.secret", null, null, -1, "", "");
+                            MonoSingleton<StatsManager>.Instance.secrets++;
+                            MonoSingleton<StatsManager>.Instance.SecretFound(__instance.secretNumber);
                             UnityEngine.Object.Destroy(__instance.gameObject);
                         }
                         else
@@ -1422,13 +1415,11 @@ namespace PlayableStreetcleaner
 
                     if (__instance.simplifiedMaterial2 != null && __instance.matList.Length > 1)
                     {
-                        Material material2 = __instance.matList[1];
-                        __instance.originalMaterial2 = material2;
+                        __instance.originalMaterial2 = __instance.matList[1];
                     }
                     if (__instance.simplifiedMaterial3 != null && __instance.matList.Length > 2)
                     {
-                        Material material3 = __instance.matList[2];
-                        __instance.originalMaterial3 = material3;
+                        __instance.originalMaterial3 = __instance.matList[2];
                     }
                     __instance.enragedMaterial = __instance.originalMaterial;
                     __instance.materialDict = new Dictionary<EnemySimplifier.MaterialState, Material>
